@@ -1,0 +1,80 @@
+using Microsoft.Extensions.DependencyInjection;
+using ralvito.api.Context;
+using ralvito.api.helper;
+using ralvito.Serializer;
+using quavivo.Serializer;
+using restClient;
+using System;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+
+namespace quavivo.Repository
+{
+	public class OrderRepository
+	{
+		private Uri baseUri;
+		private IHttpClientFactory httpclient;
+		private readonly ralvitoDbContext dbContext;
+
+		public OrderRepository(IHttpClientFactory factory, IServiceScopeFactory service)
+		{
+			httpclient = factory;
+			baseUri = new Uri(Setting.BaseUrl);
+			dbContext = service.CreateScope().ServiceProvider.GetService<ralvitoDbContext>();
+		}
+
+		public async Task<ItemFactorSerializer> SendTransactionAsync(NewItemFactorSerializer trx, string token)
+		{
+			var client = new Client<ItemFactorSerializer>(httpclient, baseUri, token);
+			var (response, neworalreadytoken, responseCode) = await client.Post("order", trx);
+
+			if (neworalreadytoken)
+			{
+				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
+				var settingsq = dbContext.Settings.FirstOrDefault();
+				settingsq.RefreshToken = Setting.RefreshToken;
+				dbContext.SaveChangesAsync();
+			}
+
+			if (responseCode == HttpStatusCode.Unauthorized)
+			{
+				return new ItemFactorSerializer(null, 0, "", "", "", "", false, (int)HttpStatusCode.Unauthorized, 0, "", "", "");
+			}
+
+			if (responseCode == HttpStatusCode.InternalServerError)
+            {
+				return new ItemFactorSerializer(null, 0, "", "", "", "", false, (int)HttpStatusCode.InternalServerError, 0, "", "", "");
+			}
+
+			return response;
+		}
+
+		public async Task<ItemFactorSerializer> SendCashHistory(BusinessCloseCashedSerializer obj, int bid, string token)
+		{
+			var client = new Client<ItemFactorSerializer>(httpclient, baseUri, token);
+			var url = $"business/{bid}/closed";
+			var (response, neworalreadytoken, responseCode) = await client.Patch(url, obj);
+
+			if (neworalreadytoken)
+			{
+				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
+				var settingsq = dbContext.Settings.FirstOrDefault();
+				settingsq.RefreshToken = Setting.RefreshToken;
+				dbContext.SaveChangesAsync();
+			}
+
+			if (responseCode == HttpStatusCode.Unauthorized)
+			{
+				return new ItemFactorSerializer(null, 0, "", "", "", "", false, (int)HttpStatusCode.Unauthorized, 0, "", "", "");
+			}
+
+			if (responseCode == HttpStatusCode.InternalServerError)
+			{
+				return new ItemFactorSerializer(null, 0, "", "", "", "", false, (int)HttpStatusCode.InternalServerError, 0, "", "", "");
+			}
+
+			return response;
+		}
+	}
+}

@@ -1,0 +1,5 @@
+namespace ralvito.api.service;
+
+public partial class OrderService : IDisposable
+{
+}
