@@ -9,6 +9,8 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using CustomerSerializer = ralvito.Serializer.CustomerSerializer;
+using _CustomerSerializer = quavivo.Serializer._CustomerSerializer;
 
 namespace quavivo.Repository
 {

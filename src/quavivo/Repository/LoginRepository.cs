@@ -1,5 +1,4 @@
 using Microsoft.Extensions.DependencyInjection;
-using ralvito.api.auth.Exception;
 using ralvito.api.Context;
 using ralvito.api.helper;
 using ralvito.Serializer.auth;
@@ -8,7 +7,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using System.Windows;
 using static System.Net.WebRequestMethods;
 
 namespace quavivo.Repository

@@ -38,8 +38,8 @@ public class CashByCashierSerializer : ralvito.Serializer.BaseResponse
 {
     public Dictionary<string, _CashByCashierSerializer> Result { get; set; }
 
-    public CashByCashierSerializer(Dictionary<string, _CashByCashierSerializer> result, bool success, string message,
-        int code)
+    public CashByCashierSerializer(Dictionary<string, _CashByCashierSerializer> result, bool success = true, string message = "",
+        int code = 200)
         : base(message, success, code)
     {
         Result = result;

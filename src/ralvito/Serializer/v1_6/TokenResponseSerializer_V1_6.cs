@@ -1,4 +1,3 @@
-using static restClient.paths.PathStaff;
 
 namespace ralvito.Serializer.v1_6;
 

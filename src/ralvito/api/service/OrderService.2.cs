@@ -2,21 +2,14 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
 using restClient;
 using Microsoft.EntityFrameworkCore;
-using ralvito.api.dto;
 using System.Collections.Concurrent;
 using System.Linq;
 
-using ralvito.api.models;
-using ralvito.api.models.GatewayModel;
 using Newtonsoft.Json;
 using quavivo.Serializer;
 using Microsoft.Extensions.Logging;
-using Sentry;
-using ralvito.api.socket.listener;
-using ralvito.api.gateway;
 using quavivo.Model;
-using quavivo.util;
-using static quavivo.Serializer.FactorDiscountSerializer;
+using ralvito.Domains;
 using ralvito.api.service;
 
 namespace ralvito.api.service

@@ -6,16 +6,8 @@ using System.Data.Common;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Net.NetworkInformation;
-using System.Windows;
 using System.ComponentModel;
-using ralvito.service.model;
-using ralvito.model;
-using ralvito.Internal;
-using ralvito.api.service.util;
-using ralvito.api.service.Utility;
 using ralvito.Domains;
-using ralvito.Resources;
-using ralvito.api.Serializer;
 using quavivo.Serializer;
 using System.IO.Ports;
 using System.Drawing.Imaging;
@@ -25,8 +17,6 @@ using Microsoft.Extensions.Configuration;
 using ralvito.util;
 using ralvito.Serializer;
 using quavivo.Model;
-using ralvito.Internal.Serializer;
-using ralvito.api.Serializer.Response.v4;
 namespace ralvito.api.service
 {
     /// <summary>
@@ -38,7 +28,7 @@ namespace ralvito.api.service
         public async Task<ListFactorsSerilizer> GetLastFactorAsync()
         {
             var localBusinessTables = (await dbContext.Businesses.FirstAsync()).Tables.ToList();
-            List<NewItemFactorSerializer> x = (await dbContext.ItemBill.Where(x => x.PayState == PayStateEnum.Open && (x.Create.Date == DateTime.Now.Date || x.Amount > 0 || x.CustomerID.HasValue)).Select(x => new NewItemFactorSerializer
+            List<NewItemFactorSerializer> x = (await dbContext.ItemBill.Where(x => x.PayState == PayState.OPENED && (x.Create.Date == DateTime.Now.Date || x.Amount > 0 || x.CustomerID.HasValue)).Select(x => new NewItemFactorSerializer
             {
                 Amount = x.Amount,
                 ClientID = x.ClientID,

@@ -1,0 +1,6 @@
+namespace domains;
+
+public static class AppInfo
+{
+    public const string VERSION = "1.6";
+}
