@@ -45,7 +45,3 @@ app.MapRazorPages();
 app.MapHub<SignalHub>("/hub");
 
 app.Run();
-
-public partial class Program
-{
-}
