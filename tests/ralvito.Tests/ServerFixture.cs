@@ -3,6 +3,8 @@ using System.Net.Sockets;
 using cloud;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using quavivo.Repository;
@@ -29,7 +31,9 @@ public class ServerFixture : IAsyncLifetime
     public IServiceScopeFactory ScopeFactory => Services.GetRequiredService<IServiceScopeFactory>();
     protected virtual string CallerId => "";
 
-    public async Task InitializeAsync()
+    public string HubUrl => Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/hub";
+
+    public virtual async Task InitializeAsync()
     {
         Cloud = CloudStub.Build(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning"]);
         await Cloud.StartAsync();
@@ -42,7 +46,7 @@ public class ServerFixture : IAsyncLifetime
         Factory.StartServer();
     }
 
-    public async Task DisposeAsync()
+    public virtual async Task DisposeAsync()
     {
         await Factory.DisposeAsync();
         await Cloud.DisposeAsync();
