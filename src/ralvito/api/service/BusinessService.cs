@@ -1,4 +1,3 @@
-using Microsoft.EntityFrameworkCore;
 using quavivo.Model;
 using quavivo.Repository;
 using ralvito.api.Context;
@@ -63,10 +62,11 @@ public class BusinessService : IDisposable
         var staff = await new StaffService(_db).Sync(factory, terminal, service, token);
         if (!staff.Success)
             return Failed(staff);
-        var items = await new ItemService(_db).Sync(factory, terminal, token, uploadsetting, service);
+        var itemService = new ItemService(_db);
+        var items = await itemService.Sync(factory, terminal, token, uploadsetting, service);
         if (!items.Success)
             return Failed(items);
-        var counts = await new ItemService(_db).ItemCountSync(factory, token, service);
+        var counts = await itemService.ItemCountSync(factory, token, service);
         if (!counts.Success)
             return Failed(counts);
 
