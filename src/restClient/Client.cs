@@ -34,7 +34,8 @@ public class Client<T>
     {
         try
         {
-            return await factory.CreateClient().GetByteArrayAsync(new Uri(baseUri, url));
+            var response = await factory.CreateClient().SendAsync(Request(HttpMethod.Get, url, null));
+            return response.IsSuccessStatusCode ? await response.Content.ReadAsByteArrayAsync() : null;
         }
         catch (HttpRequestException)
         {

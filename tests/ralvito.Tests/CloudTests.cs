@@ -26,11 +26,8 @@ public class CloudTests : IClassFixture<ServerFixture>
 
         Assert.True(good.Data.Success);
         Assert.Equal(12, good.Data.Staff.Businesses.Single().ID);
-        await ServerFixture.Eventually(() =>
-        {
-            var db = fx.NewDb();
-            return db.AppToken.Single().Token == good.Data.Token && db.Settings.Single().RefreshToken == good.Data.RefreshToken;
-        });
+        var db = fx.NewDb();
+        Assert.Equal((good.Data.Token, good.Data.RefreshToken), (db.AppToken.Single().Token, db.Settings.Single().RefreshToken));
         Assert.False(wrong.Data.Success);
         Setting.BaseUrl = ServerFixture.ClosedPortUrl();
         try
@@ -58,7 +55,7 @@ public class CloudTests : IClassFixture<ServerFixture>
         Assert.True(customer.Success);
         Assert.NotEqual(before, HttpClientFactory.Refreshtoken);
         Assert.Equal(HttpClientFactory.Refreshtoken, Setting.RefreshToken);
-        await ServerFixture.Eventually(() => fx.NewDb().Settings.Single().RefreshToken == HttpClientFactory.Refreshtoken);
+        Assert.Equal(HttpClientFactory.Refreshtoken, fx.NewDb().Settings.Single().RefreshToken);
     }
 
     [Fact]

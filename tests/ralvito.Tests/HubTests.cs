@@ -68,6 +68,8 @@ public class CallerIdFixture : ServerFixture
         await base.DisposeAsync();
         socat.Kill();
     }
+
+    public void Unplug() => socat.Kill();
 }
 
 public class CallerIdTests : IClassFixture<CallerIdFixture>
@@ -90,6 +92,17 @@ public class CallerIdTests : IClassFixture<CallerIdFixture>
 
         lock (received)
             Assert.All(received, number => Assert.Contains(number, new[] { "09121234567", "0935111223" }));
+
+        // a line cut off by the device going away leaves the program running (written past the lines still read)
+        for (var i = 0; i < 5; i++)
+        {
+            using (var phone = new FileStream(fx.Phone, FileMode.Open, FileAccess.Write))
+                phone.Write(Encoding.ASCII.GetBytes("RING:call"));
+            await Task.Delay(300);
+        }
+        fx.Unplug();
+        await Task.Delay(3000);
+        Assert.True((await fx.Factory.CreateClient().GetAsync("/Error")).IsSuccessStatusCode);
 
         async Task RingUntilReceived(string lines, string number)
         {

@@ -257,6 +257,8 @@ public class LocalTests : IClassFixture<ServerFixture>
         Assert.Equal((41, 41, "ABCDEFGH", 160000L), (transaction.ID, transaction.ClientID, transaction.Serial, transaction.FinalAmount));
         Assert.Equal(created.ToUnixTime(), transaction.Ts);
         Assert.Equal(85000, transaction.Items.Single().ItemPrice);
+        bill.Serial = "B1";
+        Assert.Equal("B1", bill.ToCustomerTransactionSerializer().Serial);
     }
 
     private static string Encrypt(string text, string passPhrase)

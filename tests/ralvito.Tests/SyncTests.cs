@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using quavivo.Model;
 using ralvito.api.helper;
 using ralvito.api.service;
 using ralvito.Domains;
@@ -45,6 +46,7 @@ public class SyncTests : IClassFixture<ServerFixture>
         Assert.Equal(102, Assert.Single(second.Data.Items).ID);
         Assert.Empty(second.Data.Staff);
         Assert.Equal("Latte XL", fx.NewDb().Items.Find(102).Title);
+        Assert.Equal(2, fx.NewDb().Set<LocalTable>().Count());
     }
 
     [Fact]
@@ -85,5 +87,30 @@ public class RefusedSyncTests : IClassFixture<ServerFixture>
         Assert.Equal(401, result.StatusCode);
         var db = fx.NewDb();
         Assert.False(db.Businesses.Any() || db.Categories.Any() || db.Staffs.Any() || db.Items.Any());
+    }
+}
+
+public class StaleTokenSyncTests : IClassFixture<ServerFixture>
+{
+    private readonly ServerFixture fx;
+
+    public StaleTokenSyncTests(ServerFixture fx) => this.fx = fx;
+
+    [Fact]
+    public async Task WithNoSettingsRowAStaleTokenIsRenewedAndItemsWaitForTheBusiness()
+    {
+        var upload = fx.Services.GetRequiredService<IFileUploadSetting>();
+        await fx.Login();
+        var db = fx.NewDb();
+        db.Settings.RemoveRange(db.Settings);
+        db.Categories.Add(new LocalCategory { ID = 1, Title = "Coffee" });
+        db.SaveChanges();
+
+        var items = await new ItemService(fx.NewDb()).Sync(fx.HttpFactory, "T-100", "stale-token", upload, fx.ScopeFactory);
+        var all = await new BusinessService(fx.NewDb()).SyncAll(fx.HttpFactory, "T-100", "stale-token", upload, fx.ScopeFactory);
+
+        Assert.Equal(401, items.StatusCode);
+        Assert.True(all.Success);
+        Assert.Equal(3, fx.NewDb().Items.Count());
     }
 }

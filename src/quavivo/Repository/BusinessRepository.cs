@@ -33,8 +33,9 @@ public class BusinessRepository
         {
             ralvito.api.helper.Setting.RefreshToken = HttpClientFactory.Refreshtoken;
             var setting = dbContext.Settings.FirstOrDefault();
-            setting.RefreshToken = ralvito.api.helper.Setting.RefreshToken;
-            dbContext.SaveChangesAsync();
+            if (setting != null)
+                setting.RefreshToken = ralvito.api.helper.Setting.RefreshToken;
+            await dbContext.SaveChangesAsync();
         }
 
         if (status == HttpStatusCode.Unauthorized)

@@ -34,8 +34,9 @@ public class CategoryRepository
         {
             ralvito.api.helper.Setting.RefreshToken = HttpClientFactory.Refreshtoken;
             var setting = dbContext.Settings.FirstOrDefault();
-            setting.RefreshToken = ralvito.api.helper.Setting.RefreshToken;
-            dbContext.SaveChangesAsync();
+            if (setting != null)
+                setting.RefreshToken = ralvito.api.helper.Setting.RefreshToken;
+            await dbContext.SaveChangesAsync();
         }
 
         if (status == HttpStatusCode.Unauthorized)

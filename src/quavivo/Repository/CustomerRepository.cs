@@ -37,8 +37,9 @@ namespace quavivo.Repository
             {
                 Setting.RefreshToken = HttpClientFactory.Refreshtoken;
                 var settingsq = dbContext.Settings.FirstOrDefault();
-                settingsq.RefreshToken = Setting.RefreshToken;
-                dbContext.SaveChangesAsync();
+                if (settingsq != null)
+                    settingsq.RefreshToken = Setting.RefreshToken;
+                await dbContext.SaveChangesAsync();
             }
 
             if (responseCode == HttpStatusCode.Unauthorized)
@@ -71,8 +72,9 @@ namespace quavivo.Repository
             {
                 Setting.RefreshToken = HttpClientFactory.Refreshtoken;
                 var settingsq = dbContext.Settings.FirstOrDefault();
-                settingsq.RefreshToken = Setting.RefreshToken;
-                dbContext.SaveChangesAsync();
+                if (settingsq != null)
+                    settingsq.RefreshToken = Setting.RefreshToken;
+                await dbContext.SaveChangesAsync();
             }
 
             if (responseCode == HttpStatusCode.Unauthorized)
@@ -100,8 +102,9 @@ namespace quavivo.Repository
             {
                 Setting.RefreshToken = HttpClientFactory.Refreshtoken;
                 var settingsq = dbContext.Settings.FirstOrDefault();
-                settingsq.RefreshToken = Setting.RefreshToken;
-                dbContext.SaveChangesAsync();
+                if (settingsq != null)
+                    settingsq.RefreshToken = Setting.RefreshToken;
+                await dbContext.SaveChangesAsync();
             }
 
             if (responseCode == HttpStatusCode.Unauthorized)

@@ -38,8 +38,9 @@ namespace quavivo.Repository
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
 				var settingsq = dbContext.Settings.FirstOrDefault();
-				settingsq.RefreshToken = Setting.RefreshToken;
-				dbContext.SaveChangesAsync();
+				if (settingsq != null)
+					settingsq.RefreshToken = Setting.RefreshToken;
+				await dbContext.SaveChangesAsync();
 			}
 
 			if (responseCode == HttpStatusCode.Unauthorized)
@@ -61,8 +62,9 @@ namespace quavivo.Repository
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
 				var settingsq = dbContext.Settings.FirstOrDefault();
-				settingsq.RefreshToken = Setting.RefreshToken;
-				dbContext.SaveChangesAsync();
+				if (settingsq != null)
+					settingsq.RefreshToken = Setting.RefreshToken;
+				await dbContext.SaveChangesAsync();
 			}
 
 			if (responseCode == HttpStatusCode.Unauthorized)
@@ -84,8 +86,9 @@ namespace quavivo.Repository
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
 				var settingsq = dbContext.Settings.FirstOrDefault();
-				settingsq.RefreshToken = Setting.RefreshToken;
-				dbContext.SaveChangesAsync();
+				if (settingsq != null)
+					settingsq.RefreshToken = Setting.RefreshToken;
+				await dbContext.SaveChangesAsync();
 			}
 
 			if (responseCode == HttpStatusCode.Unauthorized)

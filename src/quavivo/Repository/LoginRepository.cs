@@ -63,7 +63,7 @@ namespace quavivo.Repository
                 if (isnew)
                     db.AppToken.Add(appToken);
 
-                db.SaveChangesAsync(); 
+                await db.SaveChangesAsync(); 
 
             }
 

@@ -33,8 +33,9 @@ namespace quavivo.Repository
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
 				var settingsq = dbContext.Settings.FirstOrDefault();
-				settingsq.RefreshToken = Setting.RefreshToken;
-				dbContext.SaveChangesAsync();
+				if (settingsq != null)
+					settingsq.RefreshToken = Setting.RefreshToken;
+				await dbContext.SaveChangesAsync();
 			}
 
 			if (responseCode == HttpStatusCode.Unauthorized)
@@ -60,8 +61,9 @@ namespace quavivo.Repository
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
 				var settingsq = dbContext.Settings.FirstOrDefault();
-				settingsq.RefreshToken = Setting.RefreshToken;
-				dbContext.SaveChangesAsync();
+				if (settingsq != null)
+					settingsq.RefreshToken = Setting.RefreshToken;
+				await dbContext.SaveChangesAsync();
 			}
 
 			if (responseCode == HttpStatusCode.Unauthorized)

@@ -44,7 +44,7 @@ public class LocalItemFactorSerializer : ItemFactorSerializer
         string business,
         string message, bool success, int status, int customerID = 0, string customer = "", string delivery = "",
         string title = "")
-        : base(factor, bid, devid, pin, business, message, success, status)
+        : base(factor, bid, devid, pin, business, message, success, status, customerID, customer, delivery)
     {
         this.LocalID = localID;
         this.Title = title;

@@ -22,13 +22,13 @@ public class Worker : BackgroundService
     {
         while (!stoppingToken.IsCancellationRequested && !string.IsNullOrEmpty(PORT))
         {
-            var serial = new SerialPort(PORT);
+            using var serial = new SerialPort(PORT);
             serial.DataReceived += (sender, e) =>
             {
-                var data = serial.ReadLine();
-                string[] arr = data.Split(':');
                 try
                 {
+                    var data = serial.ReadLine();
+                    string[] arr = data.Split(':');
                     if (arr[1].ToLower() == "callerid")
                     {
                         var mobile = arr[2];

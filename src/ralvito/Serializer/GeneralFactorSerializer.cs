@@ -161,7 +161,7 @@ namespace ralvito.Serializer
                 Online = this.Online,
                 Off = this.Off,
                 Tax = this.Tax,
-                Serial = string.IsNullOrEmpty(this.Serial) ? this.Serial : this.Serial.Remove(8),
+                Serial = string.IsNullOrEmpty(this.Serial) || this.Serial.Length <= 8 ? this.Serial : this.Serial.Remove(8),
                 ClientID = this.ClientID == 0 ? this.Bill.id : this.ClientID,
                 Comment = this.Comment,
                 Cancel = this.Cancel,

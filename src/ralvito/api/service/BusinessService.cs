@@ -37,7 +37,7 @@ public class BusinessService : IDisposable
         }
         local.Title = business.Data.Title;
         local.CategoryID = business.Data.CategoryID;
-        local.Tables.Clear();
+        _db.RemoveRange(local.Tables);
         foreach (var table in business.Data.TableSerializers ?? new List<BusinessTableSerializer>())
         {
             local.Tables.Add(new LocalTable { Index = table.Index, Title = table.Title, UUID = table.UUID, Key = table.Key });

@@ -15,9 +15,11 @@ namespace ralvito.api.service
     public class ItemService : IDisposable
     {
         private ralvitoDbContext _db;
+        private IServiceScope _scope;
         public ItemService(IServiceScopeFactory service)
         {
-            _db = service.CreateScope().ServiceProvider.GetService<ralvitoDbContext>();
+            _scope = service.CreateScope();
+            _db = _scope.ServiceProvider.GetService<ralvitoDbContext>();
         }
         public ItemService(ralvitoDbContext service)
         {
@@ -182,6 +184,10 @@ namespace ralvito.api.service
         {
 
             var businessobj = BusinessService.Get(_db);
+            if (businessobj == null)
+            {
+                return new SyncResponseSerializer<ItemSyncSerializer>(null, "", false, 401);
+            }
             var info = _db.SyncInformations.SingleOrDefault(x => x.SyncType == SyncInformation.SyncInformationType.Item && x.TerminalID == terminal);
             long last = 0;
 
@@ -264,6 +270,7 @@ namespace ralvito.api.service
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                return new SyncResponseSerializer<ItemSyncSerializer>(null, e.Message, false, 500);
             }
             foreach (var item in synced.Data)
             {
@@ -370,6 +377,7 @@ namespace ralvito.api.service
 
         public void Dispose()
         {
+            _scope?.Dispose();
         }
     }
 }

@@ -27,7 +27,8 @@ public class SendTransactionServices
     {
         ThreadPool.QueueUserWorkItem(async o =>
         {
-            using (ralvitoDbContext _dbc = service.CreateScope().ServiceProvider.GetService<ralvitoDbContext>())
+            using var scope = service.CreateScope();
+            using (ralvitoDbContext _dbc = scope.ServiceProvider.GetService<ralvitoDbContext>())
             {
                 var objBill = _dbc.ItemBill.Find(id);
 

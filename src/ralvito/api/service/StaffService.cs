@@ -17,10 +17,12 @@ public class StaffService : IDisposable
     #region Constructor
 
     private ralvito.api.Context.ralvitoDbContext _db;
+    private IServiceScope _scope;
 
     public StaffService(IServiceScopeFactory service)
     {
-        _db = service.CreateScope().ServiceProvider.GetService<ralvitoDbContext>()!;
+        _scope = service.CreateScope();
+        _db = _scope.ServiceProvider.GetService<ralvitoDbContext>()!;
     }
     public StaffService(ralvito.api.Context.ralvitoDbContext service)
     {
@@ -161,5 +163,6 @@ public class StaffService : IDisposable
 
     public void Dispose()
     {
+        _scope?.Dispose();
     }
 }
