@@ -24,7 +24,7 @@ namespace ralvito.api.service
     /// </summary>
     public partial class OrderService : IDisposable
     {
-        #region lo
+        #region Method
         public async Task<ListFactorsSerilizer> GetLastFactorAsync()
         {
             var localBusinessTables = (await dbContext.Businesses.FirstAsync()).Tables.ToList();
