@@ -31,14 +31,14 @@ namespace quavivo.Repository
         {
             var client = new Client<CustomerSerializer>(httpclient, baseUri, token);
             var url = string.Format("customer/{0}/customer={1}", bid, Uri.EscapeDataString(customer));
-            var (response, neworalreadytoken, responseCode) = await client.Get(url);
+            var (response, isRefreshed, responseCode) = await client.Get(url);
 
-            if (neworalreadytoken)
+            if (isRefreshed)
             {
                 Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-                var settingsq = dbContext.Settings.FirstOrDefault();
-                if (settingsq != null)
-                    settingsq.RefreshToken = Setting.RefreshToken;
+                var setting = dbContext.Settings.FirstOrDefault();
+                if (setting != null)
+                    setting.RefreshToken = Setting.RefreshToken;
                 await dbContext.SaveChangesAsync();
             }
 
@@ -67,13 +67,13 @@ namespace quavivo.Repository
             var client = new Client<CustomerSerializer>(httpclient, baseUri, token);
             var url = string.Format("customer/{0}", bid);
 
-            var (response, neworalreadytoken, responseCode) = await client.Post(url, data);
-            if (neworalreadytoken)
+            var (response, isRefreshed, responseCode) = await client.Post(url, data);
+            if (isRefreshed)
             {
                 Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-                var settingsq = dbContext.Settings.FirstOrDefault();
-                if (settingsq != null)
-                    settingsq.RefreshToken = Setting.RefreshToken;
+                var setting = dbContext.Settings.FirstOrDefault();
+                if (setting != null)
+                    setting.RefreshToken = Setting.RefreshToken;
                 await dbContext.SaveChangesAsync();
             }
 
@@ -97,13 +97,13 @@ namespace quavivo.Repository
             var client = new Client<CustomerSerializer>(httpclient, baseUri, token);
             var url = string.Format("customer/{0}/{1}", bid, id);
 
-            var (response, neworalreadytoken, responseCode) = await client.Patch(url, data);
-            if (neworalreadytoken)
+            var (response, isRefreshed, responseCode) = await client.Patch(url, data);
+            if (isRefreshed)
             {
                 Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-                var settingsq = dbContext.Settings.FirstOrDefault();
-                if (settingsq != null)
-                    settingsq.RefreshToken = Setting.RefreshToken;
+                var setting = dbContext.Settings.FirstOrDefault();
+                if (setting != null)
+                    setting.RefreshToken = Setting.RefreshToken;
                 await dbContext.SaveChangesAsync();
             }
 
@@ -129,7 +129,7 @@ namespace quavivo.Repository
 
             var client = new Client<CustomerFactorsReportSerializer>(httpclient, baseUri, token);
             var url = $"customer/history/{bid}/id={customerID}?from={from}&to={to}&page=1&count=50";
-            var (response, neworalreadytoken, responseCode) = await client.Get(url);
+            var (response, isRefreshed, responseCode) = await client.Get(url);
 
             if (responseCode == HttpStatusCode.Unauthorized)
             {

@@ -32,14 +32,14 @@ namespace quavivo.Repository
 		public async Task<SyncResponseSerializer<ItemSyncSerializer>> DoSyncAsync(ralvito.Serializer.SyncSerializer data, string token)
 		{
 			var client = new Client<SyncResponseSerializer<ItemSyncSerializer>>(httpclient, baseUri, token);
-			var (response, neworalreadytoken, responseCode) = await client.Post("item/sync", data);
+			var (response, isRefreshed, responseCode) = await client.Post("item/sync", data);
 
-			if (neworalreadytoken)
+			if (isRefreshed)
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-				var settingsq = dbContext.Settings.FirstOrDefault();
-				if (settingsq != null)
-					settingsq.RefreshToken = Setting.RefreshToken;
+				var setting = dbContext.Settings.FirstOrDefault();
+				if (setting != null)
+					setting.RefreshToken = Setting.RefreshToken;
 				await dbContext.SaveChangesAsync();
 			}
 
@@ -56,14 +56,14 @@ namespace quavivo.Repository
 			var url = $"item/{bid}/store/count";
 
 			var client = new Client<ItemCountSerializer>(httpclient, baseUri, token);
-			var (response, neworalreadytoken, responseCode) = await client.Get(url);
+			var (response, isRefreshed, responseCode) = await client.Get(url);
 
-			if (neworalreadytoken)
+			if (isRefreshed)
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-				var settingsq = dbContext.Settings.FirstOrDefault();
-				if (settingsq != null)
-					settingsq.RefreshToken = Setting.RefreshToken;
+				var setting = dbContext.Settings.FirstOrDefault();
+				if (setting != null)
+					setting.RefreshToken = Setting.RefreshToken;
 				await dbContext.SaveChangesAsync();
 			}
 
@@ -80,14 +80,14 @@ namespace quavivo.Repository
 			var client = new Client<ItemSerializer>(httpclient, baseUri, token);
 			var url = $"item/{bid}/{id}/{barcode}/{count}";
 
-			var (response, neworalreadytoken, responseCode) = await client.Put(url);
+			var (response, isRefreshed, responseCode) = await client.Put(url);
 
-			if (neworalreadytoken)
+			if (isRefreshed)
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-				var settingsq = dbContext.Settings.FirstOrDefault();
-				if (settingsq != null)
-					settingsq.RefreshToken = Setting.RefreshToken;
+				var setting = dbContext.Settings.FirstOrDefault();
+				if (setting != null)
+					setting.RefreshToken = Setting.RefreshToken;
 				await dbContext.SaveChangesAsync();
 			}
 

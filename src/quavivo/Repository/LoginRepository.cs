@@ -7,7 +7,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using static System.Net.WebRequestMethods;
 
 namespace quavivo.Repository
 {
@@ -16,7 +15,6 @@ namespace quavivo.Repository
         private Uri baseUri;
         private IHttpClientFactory httpclient;
 
-        private IServiceScopeFactory service;
         private readonly ralvitoDbContext db;
 
         public LoginRepository(IHttpClientFactory factory, IServiceScopeFactory service)
@@ -53,10 +51,10 @@ namespace quavivo.Repository
                 Setting.RefreshToken = response.Data.RefreshToken;
                 HttpClientFactory.Refreshtoken = response.Data.RefreshToken;
 
-                var settingsq = db.Settings.FirstOrDefault();
+                var setting = db.Settings.FirstOrDefault();
 
-                if(settingsq != null)
-                    settingsq.RefreshToken = Setting.RefreshToken;
+                if(setting != null)
+                    setting.RefreshToken = Setting.RefreshToken;
 
                 appToken.Token = response.Data.Token;
 

@@ -27,14 +27,14 @@ namespace quavivo.Repository
 		public async Task<ItemFactorSerializer> SendTransactionAsync(NewItemFactorSerializer trx, string token)
 		{
 			var client = new Client<ItemFactorSerializer>(httpclient, baseUri, token);
-			var (response, neworalreadytoken, responseCode) = await client.Post("order", trx);
+			var (response, isRefreshed, responseCode) = await client.Post("order", trx);
 
-			if (neworalreadytoken)
+			if (isRefreshed)
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-				var settingsq = dbContext.Settings.FirstOrDefault();
-				if (settingsq != null)
-					settingsq.RefreshToken = Setting.RefreshToken;
+				var setting = dbContext.Settings.FirstOrDefault();
+				if (setting != null)
+					setting.RefreshToken = Setting.RefreshToken;
 				await dbContext.SaveChangesAsync();
 			}
 
@@ -55,14 +55,14 @@ namespace quavivo.Repository
 		{
 			var client = new Client<ItemFactorSerializer>(httpclient, baseUri, token);
 			var url = $"business/{bid}/closed";
-			var (response, neworalreadytoken, responseCode) = await client.Patch(url, obj);
+			var (response, isRefreshed, responseCode) = await client.Patch(url, obj);
 
-			if (neworalreadytoken)
+			if (isRefreshed)
 			{
 				Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-				var settingsq = dbContext.Settings.FirstOrDefault();
-				if (settingsq != null)
-					settingsq.RefreshToken = Setting.RefreshToken;
+				var setting = dbContext.Settings.FirstOrDefault();
+				if (setting != null)
+					setting.RefreshToken = Setting.RefreshToken;
 				await dbContext.SaveChangesAsync();
 			}
 

@@ -26,14 +26,14 @@ namespace quavivo.Repository
         public async Task<SyncResponseSerializer<EmployeeObjectSerializer>> DoSyncAsync(SyncSerializer data, string token)
         {
             var client = new Client< SyncResponseSerializer<EmployeeObjectSerializer>>(httpclient, baseUri, token);
-            var (response, neworalreadytoken, responseCode) = await client.Post("cashier/sync", data);
+            var (response, isRefreshed, responseCode) = await client.Post("cashier/sync", data);
 
-            if (neworalreadytoken)
+            if (isRefreshed)
             {
                 Setting.RefreshToken = HttpClientFactory.Refreshtoken;
-                var settingsq = dbContext.Settings.FirstOrDefault();
-                if (settingsq != null)
-                    settingsq.RefreshToken = Setting.RefreshToken;
+                var setting = dbContext.Settings.FirstOrDefault();
+                if (setting != null)
+                    setting.RefreshToken = Setting.RefreshToken;
                 await dbContext.SaveChangesAsync();
             }
 
