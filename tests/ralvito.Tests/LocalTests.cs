@@ -175,7 +175,7 @@ public class LocalTests : IClassFixture<ServerFixture>
         Assert.Equal(12, (await service.Delete("leila")).Staff.ID);
         Assert.True(fx.NewDb().Staffs.Find(12).IsDelete);
         Assert.Equal(404, (await service.Delete("nobody")).StatusCode);
-        Assert.Equal(Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes("1234"))), StaffService.MD5Hash("1234"));
+        Assert.Equal(Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes("1234"))), StaffService.SHA256Hash("1234"));
     }
 
     [Fact]
@@ -197,8 +197,8 @@ public class LocalTests : IClassFixture<ServerFixture>
     {
         var service = new OrderService(fx.NewDb());
 
-        var bills = (await service.GetCashtBeCashierAsync()).Result;
-        var transactions = (await service.GetTransactionBeCashierAsync()).Result;
+        var bills = (await service.GetCashByCashierAsync()).Result;
+        var transactions = (await service.GetTransactionByCashierAsync()).Result;
 
         var sara = bills["Sara"];
         Assert.Equal((100000L, 70000L, 5000L, 5000L, 18000L), (sara.Cash, sara.Pos, sara.RealCredit, sara.Credit, sara.OffFactor));

@@ -16,7 +16,7 @@ namespace ralvito.api.service
 {
     public partial class OrderService : IDisposable
     {
-        public async Task<CashByCashierSerializer> GetCashtBeCashierAsync()
+        public async Task<CashByCashierSerializer> GetCashByCashierAsync()
         {
             var query = from g in dbContext.ItemBill
                         where g.PayState == PayState.OPENED && g.Cashier != null
@@ -38,11 +38,11 @@ namespace ralvito.api.service
                         };
 
             var response = query.ToList();
-              Dictionary<string, _CashByCashierSerializer> casses = new Dictionary<string, _CashByCashierSerializer>();
+              Dictionary<string, _CashByCashierSerializer> cashiers = new Dictionary<string, _CashByCashierSerializer>();
 
             foreach (var item in response)
             {
-                var cashier = casses.GetValueOrDefault(item.Cashier);
+                var cashier = cashiers.GetValueOrDefault(item.Cashier);
                 if (cashier == null) { cashier = new _CashByCashierSerializer(); }
                 cashier.Cash = item.Cash;
                 cashier.Credit =item.Other;
@@ -50,13 +50,13 @@ namespace ralvito.api.service
                 cashier.Pos = item.Pos;
                 cashier.OffFactor =(long)item.OffFactor;
                 cashier.Off = item.Off;
-                casses[item.Cashier] = cashier;
+                cashiers[item.Cashier] = cashier;
             }
 
-            return new CashByCashierSerializer(casses);
+            return new CashByCashierSerializer(cashiers);
         }
 
-        public async Task<CashByCashierSerializer> GetTransactionBeCashierAsync()
+        public async Task<CashByCashierSerializer> GetTransactionByCashierAsync()
         {
        
             var query = from g in dbContext.Transactions
@@ -76,11 +76,11 @@ namespace ralvito.api.service
 
             var response = query.ToList();
 
-            Dictionary<string, _CashByCashierSerializer> casses = new Dictionary<string, _CashByCashierSerializer>();
+            Dictionary<string, _CashByCashierSerializer> cashiers = new Dictionary<string, _CashByCashierSerializer>();
 
             foreach (var item in response)
             {
-                var cashier = casses.GetValueOrDefault(item.Cashier);
+                var cashier = cashiers.GetValueOrDefault(item.Cashier);
                 if (cashier == null) { cashier = new _CashByCashierSerializer(); }
                 switch (item.PORT)
                 {
@@ -88,10 +88,10 @@ namespace ralvito.api.service
                     case Port.CREDIT: cashier.Credit += item.Amount; break;
                     case Port.POS: cashier.Pos += item.Amount; break;
                 }
-                casses[item.Cashier] = cashier;
+                cashiers[item.Cashier] = cashier;
 
             }
-            return new CashByCashierSerializer(casses);
+            return new CashByCashierSerializer(cashiers);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace ralvito.api.service
         public async Task<ListFactorsSerilizer> GetLastFactorAsync()
         {
             var localBusinessTables = (await dbContext.Businesses.FirstAsync()).Tables.ToList();
-            List<NewItemFactorSerializer> x = (await dbContext.ItemBill.Where(x => x.PayState == PayState.OPENED && (x.Create.Date == DateTime.Now.Date || x.Amount > 0 || x.CustomerID.HasValue)).Select(x => new NewItemFactorSerializer
+            List<NewItemFactorSerializer> factors = (await dbContext.ItemBill.Where(x => x.PayState == PayState.OPENED && (x.Create.Date == DateTime.Now.Date || x.Amount > 0 || x.CustomerID.HasValue)).Select(x => new NewItemFactorSerializer
             {
                 Amount = x.Amount,
                 ClientID = x.ClientID,
@@ -75,7 +75,7 @@ namespace ralvito.api.service
                 Key = x.Key
             }).ToListAsync());
 
-            foreach (var item in x)
+            foreach (var item in factors)
             {
                 if (!string.IsNullOrEmpty(item.CustomerRawCreditStr))
                 {
@@ -99,7 +99,7 @@ namespace ralvito.api.service
             }
 
 
-            return new ListFactorsSerilizer(x,"", true);
+            return new ListFactorsSerilizer(factors,"", true);
         }
 
 

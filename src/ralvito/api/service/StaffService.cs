@@ -31,11 +31,11 @@ public class StaffService : IDisposable
     #endregion
     #region Method
 
-    public static string MD5Hash(string input)
+    public static string SHA256Hash(string input)
     {
-        using (SHA256 md5 = SHA256.Create())
+        using (SHA256 sha256 = SHA256.Create())
         {
-            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(input));
+            byte[] hash = sha256.ComputeHash(Encoding.UTF8.GetBytes(input));
 
             return BitConverter.ToString(hash).Replace("-", "");
         }
