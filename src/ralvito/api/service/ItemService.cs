@@ -265,7 +265,7 @@ namespace ralvito.api.service
             if (addinfo) { _db.SyncInformations.Add(info); }
             try
             {
-                int res = await _db.SaveChangesAsync();
+                await _db.SaveChangesAsync();
             }
             catch (Exception e)
             {
@@ -306,7 +306,7 @@ namespace ralvito.api.service
                         }
                     }
 
-                    int logsync = _db.SaveChanges();
+                    _db.SaveChanges();
                     return res;
                 }
             }
@@ -328,7 +328,7 @@ namespace ralvito.api.service
                     return new ItemSerializer(null, "", false, 404);
                 }
                 data.IsDelete = true;
-                var command = await _db.SaveChangesAsync();
+                await _db.SaveChangesAsync();
                 return new ItemSerializer(null, "", true, 200);
             }
             catch (Exception)
@@ -353,7 +353,7 @@ namespace ralvito.api.service
                 item.Count = count;
                 try
                 {
-                    var command = await _db.SaveChangesAsync();
+                    await _db.SaveChangesAsync();
                 }
                 catch
                 {
@@ -370,7 +370,7 @@ namespace ralvito.api.service
                 return new ItemSerializer(null, "", false, 404);
             }
             item.Image = $"resources/{filePath}";
-            int sync = _db.SaveChanges();
+            _db.SaveChanges();
             var itm = new _ItemSerializer { ID = id, Image = filePath };
             return new ItemSerializer(itm, "", true, 200);
         }

@@ -52,7 +52,7 @@ public class StaffService : IDisposable
         {
             var obj = _db.Staffs.Where(p => p.UserName == username).First();
             obj.IsDelete = true;
-            var num = await _db.SaveChangesAsync();
+            await _db.SaveChangesAsync();
             return new StaffSerializer(new StaffObjectSerializer() { ID = obj.ID }, string.Empty, true, 200);
         }
         catch (Exception)

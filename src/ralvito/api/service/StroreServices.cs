@@ -43,7 +43,7 @@ public class StroreServices : IDisposable
                 return response;
             }
             localStore.IsDelete = true;
-            var num = await _db.SaveChangesAsync();
+            await _db.SaveChangesAsync();
             return new StoresSerializer(null, "", true, 201);
         }
         catch (Exception ex)
@@ -70,7 +70,7 @@ public class StroreServices : IDisposable
             localStore.Name = obj.Name;
             localStore.BusinessID = obj.BusinessID;
             _db.Stores.Add(localStore);
-            var num = await _db.SaveChangesAsync();
+            await _db.SaveChangesAsync();
             return new StoresSerializer(null, "", true, 201);
         }
         catch (Exception ex)
