@@ -17,10 +17,10 @@ public class _IPSerializer
 
 public class GetIPListSerializer : ralvito.Serializer.BaseResponse
 {
-    public GetIPListSerializer(List<_IPSerializer> printetObj, string message, bool success, int code) : base(message,
+    public GetIPListSerializer(List<_IPSerializer> ips, string message, bool success, int code) : base(message,
         success, code)
     {
-        Data = printetObj;
+        Data = ips;
     }
 
     public List<_IPSerializer> Data { get; set; }

@@ -28,10 +28,10 @@ public class _PrinterSerializer
 
 public class GetPrinterListSerializer : ralvito.Serializer.BaseResponse
 {
-    public GetPrinterListSerializer(List<_PrinterSerializer> printetObj, string message, bool success, int code) : base(
+    public GetPrinterListSerializer(List<_PrinterSerializer> printers, string message, bool success, int code) : base(
         message, success, code)
     {
-        this.Data = printetObj;
+        this.Data = printers;
     }
 
     public List<_PrinterSerializer> Data { get; set; }

@@ -21,9 +21,9 @@ namespace ralvito.api.service
             _scope = service.CreateScope();
             _db = _scope.ServiceProvider.GetService<ralvitoDbContext>();
         }
-        public ItemService(ralvitoDbContext service)
+        public ItemService(ralvitoDbContext db)
         {
-            _db = service;
+            _db = db;
         }
         public ItemSerializer Get(int id)
         {

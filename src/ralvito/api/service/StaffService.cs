@@ -24,9 +24,9 @@ public class StaffService : IDisposable
         _scope = service.CreateScope();
         _db = _scope.ServiceProvider.GetService<ralvitoDbContext>()!;
     }
-    public StaffService(ralvito.api.Context.ralvitoDbContext service)
+    public StaffService(ralvito.api.Context.ralvitoDbContext db)
     {
-        _db = service;
+        _db = db;
     }
     #endregion
     #region Method
